@@ -1,10 +1,14 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using MahApps.Metro.IconPacks;
 
 namespace Talmevio.AppConstructionKit.AppControls
 {
+    /// <summary>
+    /// Handles an action on one sensor cell, such as SensorCellsCtrl.OnSensorCellClicked.
+    /// </summary>
+    public delegate void SensorCellActionHandler(object sender, SensorCellActionEventArgs e);
+
     /// <summary>
     /// Event data for an action on one sensor cell.
     /// </summary>
