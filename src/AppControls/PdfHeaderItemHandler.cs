@@ -323,10 +323,9 @@ namespace Talmevio.AppConstructionKit.AppControls
 
             foreach (string strImageFile in imageFiles)
             {
-                // This compares the full path from the folder search with the bare no-selection
-                // file name built in the constructor, so the file is only skipped when both
-                // strings match exactly apart from case.
-                if (strImageFile.ToLower() == m_NoSelectionFileName.ToLower())
+                // The handler's own no-selection image is skipped; its file name, apart from case,
+                // is the one built in the constructor.
+                if (System.IO.Path.GetFileName(strImageFile).ToLower() == m_NoSelectionFileName.ToLower())
                 {
                     continue;
                 }

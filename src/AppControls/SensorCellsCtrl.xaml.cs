@@ -669,16 +669,16 @@ namespace Talmevio.AppConstructionKit.AppControls
 				return false;
 			}
 			// Negative indices are not rejected here. They reach the indexer, which throws, and
-			// the exception is logged. Note that an index past the end returns true while a set
-			// that succeeds returns false.
+			// the exception is logged.
 			if (sensorCellIndex >= CellVisuals.Count)
 			{
-				return true;
+				return false;
 			}
 			try
 			{
 				CellVisuals[sensorCellIndex].Fill = new SolidColorBrush(newColor);
 				CellVisuals[sensorCellIndex].UpdateLayout();
+				return true;
 			}
 			catch (Exception ex)
 			{

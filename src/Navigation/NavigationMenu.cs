@@ -37,14 +37,15 @@ namespace Talmevio.AppConstructionKit.Navigation
 			m_MainMenuHandler = new NavigationMenuItemHandler(this, boundMainMenuListBoxInGui, MenuType.MainMenu);
 			if (boundMainMenuListBoxInGui != null)
 			{
-				// The binding keeps the collection returned at this moment, because every read of
-				// MenuItemsSource builds a new one.
+				// Bound to the handler by path, so every PropertyChanged("MenuItemsSource") reads the
+				// new collection again.
 				BindingOperations.SetBinding(
 					boundMainMenuListBoxInGui,
 						ListBox.ItemsSourceProperty,
 							new Binding
 							{
-								Source = m_MainMenuHandler.MenuItemsSource,
+								Source = m_MainMenuHandler,
+								Path = new System.Windows.PropertyPath("MenuItemsSource"),
 								Mode = BindingMode.OneWay,
 								UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 							});
@@ -61,7 +62,8 @@ namespace Talmevio.AppConstructionKit.Navigation
 						ListBox.ItemsSourceProperty,
 							new Binding
 							{
-								Source = m_SubMenuHandler.MenuItemsSource,
+								Source = m_SubMenuHandler,
+								Path = new System.Windows.PropertyPath("MenuItemsSource"),
 								Mode = BindingMode.OneWay,
 								UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 							});
