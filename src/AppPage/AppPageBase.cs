@@ -108,7 +108,7 @@ namespace Talmevio.AppConstructionKit.AppPage
         {
             // With no subscriber, the page counts as loadable.
             bool bRes = true;
-            await Dispatcher.InvokeAsync(async () =>
+            await await Dispatcher.InvokeAsync(async () =>
             {
                 if (IsLoadingSubscribed)
                 {
@@ -148,7 +148,7 @@ namespace Talmevio.AppConstructionKit.AppPage
         {
             // With no subscriber, the page counts as unloadable.
             bool bRes = true;
-            await Dispatcher.InvokeAsync(async () =>
+            await await Dispatcher.InvokeAsync(async () =>
             {
                 if (IsUnloadingSubscribed)
                 {
