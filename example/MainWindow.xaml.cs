@@ -28,7 +28,7 @@ namespace Example
             m_NavigationMenu.MainMenu.DefineAsStartItem("Demo");
             m_NavigationMenu.MainMenu.Activate(m_NavigationMenu.MenuStartItem);
             PageFrame.Navigate(m_NavigationMenu.MenuStartItem.LinkPage);
-            // Hooked only now, since adding items selects the first item of each list.
+            // Hooked only now, so activating the start item does not navigate a second time.
             MainMenuList.SelectionChanged += MenuList_SelectionChanged;
             SubMenuList.SelectionChanged += MenuList_SelectionChanged;
         }

@@ -15,6 +15,8 @@ namespace Tests
             Assert.True(menu.MainMenu.AddMenuItem(home));
             Assert.False(menu.MainMenu.AddMenuItem(new NavigationMenuItem("Home", "Other", "", null)));
             Assert.True(menu.SubMenu.AddMenuItem(details));
+            Assert.Equal(MenuType.MainMenu, home.ItemIsPartOf);
+            Assert.Equal(MenuType.SubMenu, details.ItemIsPartOf);
 
             Assert.True(menu.MainMenu.DefineAsStartItem("Home"));
             Assert.True(menu.SubMenu.DefineAsStartItem(details));

@@ -50,8 +50,10 @@ namespace Talmevio.AppConstructionKit.Navigation
 								UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 							});
 
-				// This keeps SelectedItem in step with the current item of the collection view.
-				boundMainMenuListBoxInGui.IsSynchronizedWithCurrentItem = true;
+				// Not synchronized with the current item: each change of a level hands the list a new
+				// collection, and a synchronized list would then select that collection's first item.
+				// Unsynchronized, it keeps a selected item that is still there, or none.
+				boundMainMenuListBoxInGui.IsSynchronizedWithCurrentItem = false;
 			}
 
 			m_SubMenuHandler = new NavigationMenuItemHandler(this, boundSubMenuListBoxInGui, MenuType.SubMenu);
@@ -68,7 +70,7 @@ namespace Talmevio.AppConstructionKit.Navigation
 								UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 							});
 
-				boundSubMenuListBoxInGui.IsSynchronizedWithCurrentItem = true;
+				boundSubMenuListBoxInGui.IsSynchronizedWithCurrentItem = false;
 			}
 		}
 
@@ -386,6 +388,7 @@ namespace Talmevio.AppConstructionKit.Navigation
 					// This throws on a null or duplicate Name. The exception is caught, nothing is
 					// notified, and false is returned.
 					m_dictMenuItems.Add(newMenuItem.Name, newMenuItem);
+					newMenuItem.m_ItemMenuType = m_eMenuType;
 					NotifyPropertyChanged("MenuItemsSource");
 					return true;
 				}

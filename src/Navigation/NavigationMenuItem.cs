@@ -132,7 +132,7 @@ namespace Talmevio.AppConstructionKit.Navigation
             }
         }
 
-        private MenuType m_ItemMenuType;
+        internal MenuType m_ItemMenuType;
         public MenuType ItemIsPartOf
         {
             get { return m_ItemMenuType; }
