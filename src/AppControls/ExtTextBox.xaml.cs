@@ -53,13 +53,13 @@ namespace Talmevio.AppConstructionKit.AppControls
             get { return (bool)GetValue(UseSmallModeProperty); }
             set
             {
-                if (value)
+                // ActualHeight is zero until the first layout pass, so the height is changed here
+                // only once the control is loaded; before that, ExtTextBox_Loaded sets it.
+                if (IsLoaded && value)
                 {
-                    // ActualHeight is zero until the first layout pass, so before Loaded this
-                    // yields a zero height; ExtTextBox_Loaded recalculates it.
                     this.Height = BaseTextBox.ActualHeight + BaseHeader.ActualHeight;
                 }
-                else
+                else if (IsLoaded)
                 {
                     this.Height = BaseTextBox.ActualHeight;
                 }
@@ -240,6 +240,9 @@ namespace Talmevio.AppConstructionKit.AppControls
         {
             BaseHeader.Text = Header;
             BaseTextBox.Text = Text;
+            // Set in XAML or by a binding, MaxLength went through SetValue alone; the setter hands
+            // it on to the inner box.
+            MaxLength = MaxLength;
             // Bound here rather than assigned once, so later IsReadOnly changes on this control
             // reach the inner box.
             BaseTextBox.SetBinding(
