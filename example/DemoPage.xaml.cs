@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
-using Microsoft.Xaml.Behaviors;
 using Talmevio.AppConstructionKit.AppControls;
 using VisuPress.CoreTypes;
 
@@ -20,8 +19,6 @@ namespace Example
         {
             InitializeComponent();
             Init("Demo");
-
-            Interaction.GetBehaviors(NotesTextBox).Add(new TextBoxLineLimitingBehavior() { TextBoxMaxAllowedLines = 3 });
 
             m_SensorCells = new SensorCellsCtrl()
             {

@@ -1,10 +1,12 @@
 // Stand-in for Microsoft.Xaml.Behaviors, which no package registry serves here: a behavior
-// attached to one object.
+// attached to one object. It is a Freezable, so that the object's behavior collection can give it an
+// inheritance context, and bindings on its properties resolve.
+using System;
 using System.Windows;
 
 namespace Microsoft.Xaml.Behaviors
 {
-    public abstract class Behavior : DependencyObject
+    public abstract class Behavior : Freezable
     {
         private DependencyObject m_AssociatedObject;
 
@@ -31,6 +33,11 @@ namespace Microsoft.Xaml.Behaviors
 
         protected virtual void OnDetaching()
         {
+        }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return (Freezable)Activator.CreateInstance(GetType());
         }
     }
 
