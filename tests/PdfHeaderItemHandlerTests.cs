@@ -9,6 +9,8 @@ namespace Tests
     public class PdfHeaderItemHandlerTests : IDisposable
     {
         private readonly string m_strFolder = Directory.CreateTempSubdirectory().FullName;
+        private static readonly byte[] m_abOnePixelPng = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGP4z8DwHwAFAAH/iZk9HQAAAABJRU5ErkJggg==");
 
         public void Dispose()
         {
@@ -19,12 +21,15 @@ namespace Tests
         public void ConvertsLooseFilesAndChangesSignatures()
         {
             File.WriteAllText(Path.Combine(m_strFolder, "alpha.sig"), "Alpha");
+            File.WriteAllBytes(Path.Combine(m_strFolder, "alpha.png"), m_abOnePixelPng);
 
             PdfHeaderItemHandler handler = new PdfHeaderItemHandler("test", m_strFolder);
             PdfHeaderItem item = Assert.Single(handler.PdfHeaderItemList);
             Assert.Equal(item.ItemId + ".sig", Path.GetFileName(item.SignatureFilename));
             Assert.Equal("Alpha", item.SignatureText);
             Assert.False(File.Exists(Path.Combine(m_strFolder, "alpha.sig")));
+            Assert.False(File.Exists(Path.Combine(m_strFolder, "alpha.png")));
+            Assert.True(File.Exists(item.ImageFilename));
 
             Assert.True(handler.ChangeItemSignature(item.ItemId, "Beta"));
             Assert.Equal("Beta", File.ReadAllText(item.SignatureFilename));
@@ -34,6 +39,25 @@ namespace Tests
             Assert.True(handler.AddNewPdfHeaderItem(null, null));
             Assert.Equal(2, handler.PdfHeaderItemList.Count);
             Assert.Contains(handler.PdfHeaderItemList, it => it.ItemId != item.ItemId && it.SignatureText == Resources.NoSelectionText);
+        }
+
+        [Fact]
+        public void ChangesTheImageOfAnEntryWhoseImageWasReset()
+        {
+            string strItemFolder = Directory.CreateDirectory(Path.Combine(m_strFolder, "items")).FullName;
+            string strSourceImage = Path.Combine(m_strFolder, "source.png");
+            File.WriteAllBytes(strSourceImage, m_abOnePixelPng);
+            PdfHeaderItemHandler handler = new PdfHeaderItemHandler("test", strItemFolder);
+            Assert.True(handler.AddNewPdfHeaderItem(strSourceImage, "Sig"));
+            PdfHeaderItem item = Assert.Single(handler.PdfHeaderItemList);
+            string strItemImage = Path.Combine(strItemFolder, item.ItemId + ".png");
+
+            Assert.True(handler.ResetItemImage(item.ItemId));
+            Assert.False(File.Exists(strItemImage));
+
+            Assert.True(handler.ChangeItemImage(item.ItemId, strSourceImage));
+            Assert.True(File.Exists(strItemImage));
+            Assert.NotNull(item.Image);
         }
 
         [Fact]
@@ -47,8 +71,7 @@ namespace Tests
         public void LeavesItsNoSelectionImageWhereItIs()
         {
             string strNoSelectionFile = Path.Combine(m_strFolder, "test_" + Resources.NoSelectionFileName);
-            File.WriteAllBytes(strNoSelectionFile, Convert.FromBase64String(
-                "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGP4z8DwHwAFAAH/iZk9HQAAAABJRU5ErkJggg=="));
+            File.WriteAllBytes(strNoSelectionFile, m_abOnePixelPng);
 
             PdfHeaderItemHandler handler = new PdfHeaderItemHandler("test", m_strFolder);
 

@@ -148,9 +148,8 @@ namespace Talmevio.AppConstructionKit.AppControls
 
                 return m_Image;
             }
-            // A non-null image is written as PNG, overwriting the file. Null deletes the file and
-            // clears the file name, after which the item no longer points to any image. I/O errors
-            // are swallowed.
+            // A non-null image is written as PNG, overwriting the file. Null deletes the file; the
+            // file name is kept, so a later image is written there again. I/O errors are swallowed.
             set
             {
                 m_Image = value;
@@ -171,7 +170,6 @@ namespace Talmevio.AppConstructionKit.AppControls
                         if (File.Exists(ImageFilename))
                         {
                             File.Delete(ImageFilename);
-                            ImageFilename = "";
                         }
                     }
                 }

@@ -108,12 +108,18 @@ namespace Talmevio.AppConstructionKit.AppControls
         {            
             ImageControl = imageControl;
 
+            if (DisplayControl != null)
+            {
+                DisplayControl.SelectionChanged -= DisplayControl_SelectionChanged;
+            }
             DisplayControl = null;
 
             // The first entry is shown automatically only when nothing is selected and the list is
-            // not empty.
+            // not empty; an entry already selected is shown as it is.
             if (SelectedIndex < 0 && PdfHeaderItemList.Count > 0)
                 SelectedIndex = 0;
+            else if (SelectedItem != null)
+                ImageControl.ImageSource = SelectedItem.Image;
         }
 
         /// <summary>
@@ -513,9 +519,8 @@ namespace Talmevio.AppConstructionKit.AppControls
             catch (Exception ex)
             {
                 VisuPress.Logging.Logger.LogException("Could not delete choosen image in pdf header!", ex);                
-            }
-            finally
-            {
+                // Reloaded again only here: a second reload after the selection above would hand
+                // the flip view new items, among which it cannot find the selected one.
                 RefreshItemList();
             }
             
@@ -543,6 +548,10 @@ namespace Talmevio.AppConstructionKit.AppControls
 
                 int nIndex = PdfHeaderItemList.IndexOf(itm);
                 PdfHeaderItemList[nIndex].Image = null;                
+                if (UseImageBrush && nIndex == SelectedIndex)
+                {
+                    ImageControl.ImageSource = PdfHeaderItemList[nIndex].Image;
+                }
             }
             catch (Exception ex)
             {
@@ -573,6 +582,10 @@ namespace Talmevio.AppConstructionKit.AppControls
 
                 int nIndex = PdfHeaderItemList.IndexOf(itm);                
                 PdfHeaderItemList[nIndex].Image = (System.Windows.Media.Imaging.BitmapImage)ImageUtil.GetImageSourceFromLocalFile(srcImageFilepath);
+                if (UseImageBrush && nIndex == SelectedIndex)
+                {
+                    ImageControl.ImageSource = PdfHeaderItemList[nIndex].Image;
+                }
             }
             catch (Exception ex)
             {

@@ -10,12 +10,13 @@ namespace Helpers
     {
         /// <summary>
         /// The file is read completely and closed again, so it can be deleted or overwritten right
-        /// after.
+        /// after. The image is decoded from the file's bytes: given a file stream, WPF's decoder can
+        /// keep a handle of its own to the file.
         /// </summary>
         public static ImageSource GetImageSourceFromLocalFile(string path)
         {
             BitmapImage image = new BitmapImage();
-            using (FileStream stream = File.OpenRead(path))
+            using (MemoryStream stream = new MemoryStream(File.ReadAllBytes(path)))
             {
                 image.BeginInit();
                 image.CacheOption = BitmapCacheOption.OnLoad;

@@ -33,6 +33,9 @@ namespace MahApps.Metro.Controls
             panel.AppendChild(forwardButton);
             panel.AppendChild(selectedItem);
 
+            // A style key of its own, for which no theme has a style: with ItemsControl's key, the
+            // theme's ItemsControl style would set the Template and this one would never be used.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(FlipView), new FrameworkPropertyMetadata(typeof(FlipView)));
             TemplateProperty.OverrideMetadata(typeof(FlipView),
                 new FrameworkPropertyMetadata(new ControlTemplate(typeof(FlipView)) { VisualTree = panel }));
         }
