@@ -36,6 +36,7 @@ namespace Tests
             Assert.Equal(new[] { typeof(LiveMarkerItem), typeof(AnalyseMarkerItem), typeof(ReferenceMarkerItem) },
                 loaded.LiveMarkerList.Select(item => item.GetType()));
             Assert.Equal(new[] { "live text", "analyse text", "reference text" }, loaded.LiveMarkerList.Select(item => item.Text));
+            Assert.Equal(new[] { "Live", "Analyse", "Max" }, loaded.LiveMarkerList.Select(item => item.Label));
             ReferenceMarkerItem reference = (ReferenceMarkerItem)loaded.LiveMarkerList[2];
             Assert.Equal("Max", reference.Label);
             Assert.Equal(23.5f, reference.SensorValue);

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using Talmevio.AppConstructionKit.AppControls;
 using Xunit;
 
@@ -26,6 +28,23 @@ namespace Tests
 
             Assert.Null(ReadCoordinates(0, 2, 10, 20, 30, 40));
             Assert.Null(ReadCoordinates(0, 1, 10, 20, 30));
+        }
+
+        [Fact]
+        public void MakesThePixelsOfOneColourTransparentInA24BitImage()
+        {
+            // 3x3 red with a white centre, as blue, green, red bytes.
+            byte[] abBgr = Enumerable.Range(0, 9).SelectMany(i => i == 4 ? new byte[] { 255, 255, 255 } : new byte[] { 0, 0, 255 }).ToArray();
+            BitmapSource image = BitmapSource.Create(3, 3, 96, 96, PixelFormats.Bgr24, null, abBgr, 9);
+
+            BitmapSource recoloured = SensorCellsCtrl.ChangeBackgroundImageColor(image, Colors.White, Colors.Transparent);
+
+            byte[] abBgra = new byte[36];
+            recoloured.CopyPixels(abBgra, 12, 0);
+            for (int i = 0; i < 9; i++)
+            {
+                Assert.Equal(i == 4 ? new byte[] { 255, 255, 255, 0 } : new byte[] { 0, 0, 255, 255 }, abBgra.Skip(i * 4).Take(4));
+            }
         }
     }
 }

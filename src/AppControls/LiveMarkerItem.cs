@@ -231,7 +231,10 @@ namespace Talmevio.AppConstructionKit.AppControls
             }
         }
 
-
+        /// <summary>
+        /// Serialized under the name "Label".
+        /// </summary>
+        [DataMember(Name = "Label")]
         protected string m_Label = "";
 
         [OnSerializing]

@@ -968,7 +968,8 @@ namespace Talmevio.AppConstructionKit.AppControls
 			try
 			{
 				//  change color of every pixel 'oldColor' --> 'newColor'
-				WriteableBitmap writableBitmap = new WriteableBitmap(image);
+				// Converted to 32-bit BGRA first, the pixel format that GetPixel/SetPixel work on.
+				WriteableBitmap writableBitmap = new WriteableBitmap(new FormatConvertedBitmap(image, PixelFormats.Bgra32, null, 0));
 				// Compares full ARGB colour per pixel. Only exact matches are replaced. Each pixel
 				// goes through GetPixel/SetPixel, so cost grows with image area.
 				for (int i = 0; i < writableBitmap.PixelWidth; i++)
