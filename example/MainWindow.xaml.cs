@@ -15,6 +15,7 @@ namespace Example
         private NavigationMenu m_NavigationMenu;
         private NotifyWaitScreenAbort m_WaitScreenAbortCallback;
         private DateTime m_WaitScreenMinimumEnd;
+        private int m_nWaitScreensShown;
 
         public MainWindow()
         {
@@ -61,6 +62,7 @@ namespace Example
 
         public void ShowWaitScreen(string msgToDisplay, int minimumDisplayTimeInMS, NotifyWaitScreenAbort abortCallback)
         {
+            m_nWaitScreensShown++;
             m_WaitScreenMinimumEnd = DateTime.Now.AddMilliseconds(minimumDisplayTimeInMS);
             m_WaitScreenAbortCallback = abortCallback;
             WaitScreenMessage.Text = msgToDisplay;
@@ -70,12 +72,17 @@ namespace Example
 
         public async void HideWaitScreen(bool ignoreMinimumDisplayTime)
         {
+            int nWaitScreensShown = m_nWaitScreensShown;
             TimeSpan remaining = m_WaitScreenMinimumEnd - DateTime.Now;
             if (!ignoreMinimumDisplayTime && remaining > TimeSpan.Zero)
             {
                 await Task.Delay(remaining);
             }
-            WaitScreen.Visibility = Visibility.Collapsed;
+            // A wait screen shown during the delay stays until its own hide.
+            if (nWaitScreensShown == m_nWaitScreensShown)
+            {
+                WaitScreen.Visibility = Visibility.Collapsed;
+            }
         }
 
         public Task ChangeWaitScreenMessage(string msgToDisplay, int minimumDisplayTimeInMS, NotifyWaitScreenAbort abortCallback)
