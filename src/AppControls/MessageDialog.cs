@@ -17,10 +17,11 @@ namespace Talmevio.AppConstructionKit.AppControls
         public string DialogTitle = "";
         public string DialogText = "";
         /// <summary>
-        /// Captured when the dialog is constructed, so it needs a running Application; it can be
-        /// null before a main window exists.
+        /// Captured when the dialog is constructed, through the application's dispatcher, so the
+        /// dialog can be made on any thread; it needs a running Application and can be null before
+        /// a main window exists.
         /// </summary>
-        public Window Owner = Application.Current.MainWindow;
+        public Window Owner = Application.Current.Dispatcher.Invoke(() => Application.Current.MainWindow);
 
         public MessageDialog(string text, string title, 
             MessageBoxButton dialogButtons = MessageBoxButton.OK, MessageBoxImage dialogIcon = MessageBoxImage.None, MessageBoxResult defaultButton = MessageBoxResult.None)

@@ -109,9 +109,10 @@ namespace Talmevio.AppConstructionKit.AppControls
         /// </summary>
         public MessageBoxResult DefaultButton;
         /// <summary>
-        /// Read from the application at construction; needs a running Application and may be null.
+        /// Read from the application at construction, through its dispatcher, so the dialog can be
+        /// made on any thread; needs a running Application and may be null.
         /// </summary>
-        public Window Owner = Application.Current.MainWindow;
+        public Window Owner = Application.Current.Dispatcher.Invoke(() => Application.Current.MainWindow);
         /// <summary>
         /// Button captions start from localized resources instead of the library defaults.
         /// </summary>
