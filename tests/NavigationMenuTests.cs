@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+using System.Windows.Controls;
 using Talmevio.AppConstructionKit.Navigation;
 using Xunit;
 
@@ -28,5 +30,30 @@ namespace Tests
 
             Assert.False(menu.SubMenu.Activate(details));
         }
+
+        [Fact]
+        public Task ActivatesAtMostOneItemAcrossTheListBoxes() => WpfApp.Run(async () =>
+        {
+            ListBox mainList = new ListBox();
+            ListBox subList = new ListBox();
+            await WpfApp.Show(new StackPanel() { Children = { mainList, subList } });
+            NavigationMenu menu = new NavigationMenu(mainList, subList);
+            NavigationMenuItem about = new NavigationMenuItem("About", "About", "", null);
+            NavigationMenuItem details = new NavigationMenuItem("Details", "Details", "", null);
+
+            menu.MainMenu.AddMenuItem(new NavigationMenuItem("Home", "Home", "", null));
+            menu.MainMenu.AddMenuItem(about);
+            menu.SubMenu.AddMenuItem(details);
+            Assert.Null(menu.MainMenu.ActivatedMenuItem);
+            Assert.Null(menu.SubMenu.ActivatedMenuItem);
+
+            Assert.True(menu.SubMenu.Activate(details));
+            Assert.True(menu.MainMenu.Activate(about));
+            Assert.Same(about, menu.MainMenu.ActivatedMenuItem);
+            Assert.Null(menu.SubMenu.ActivatedMenuItem);
+
+            menu.MainMenu.DeactivateAll();
+            Assert.Null(menu.MainMenu.ActivatedMenuItem);
+        });
     }
 }
