@@ -36,6 +36,11 @@ namespace Tests
             model.SelectedB = markerC;
             Assert.False(markerA.IsLinkedAsCoMarker(markerB));
             Assert.True(markerA.IsLinkedAsCoMarker(markerC));
+
+            ReferenceMarkerItem markerD = Marker(ReferenceMarkerType.Max, 21.0f);
+            model.SelectedA = markerD;
+            Assert.False(markerA.IsLinkedAsCoMarker(markerC));
+            Assert.True(markerD.IsLinkedAsCoMarker(markerC));
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
+using MahApps.Metro.Controls;
 using Talmevio.AppConstructionKit.AppControls;
 using Talmevio.AppConstructionKit.Properties;
 using Xunit;
@@ -59,6 +61,21 @@ namespace Tests
             Assert.True(File.Exists(strItemImage));
             Assert.NotNull(item.Image);
         }
+
+        [Fact]
+        public Task FollowsOnlyTheFlipViewSetLast() => WpfApp.Run(() =>
+        {
+            PdfHeaderItemHandler handler = new PdfHeaderItemHandler("test", m_strFolder);
+            FlipView first = new FlipView() { ItemsSource = new[] { "a", "b" } };
+            handler.SetPdfHeaderFlipView(first);
+            handler.SetPdfHeaderFlipView(new FlipView());
+            int nSelectionChanges = 0;
+            handler.SelectionChanged += (sender, nIndex) => nSelectionChanges++;
+
+            first.SelectedIndex = 1;
+            Assert.Equal(0, nSelectionChanges);
+            return Task.CompletedTask;
+        });
 
         [Fact]
         public void RefusesAnEmptyIdOrFolder()

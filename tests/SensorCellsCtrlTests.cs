@@ -1,10 +1,13 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Talmevio.AppConstructionKit.AppControls;
+using Talmevio.AppConstructionKit.AppPage;
 using Xunit;
 
 namespace Tests
@@ -29,6 +32,22 @@ namespace Tests
             Assert.Null(ReadCoordinates(0, 2, 10, 20, 30, 40));
             Assert.Null(ReadCoordinates(0, 1, 10, 20, 30));
         }
+
+        [Fact]
+        public Task DrawsACellForEachOfItsCurrentCoordinates() => WpfApp.Run(async () =>
+        {
+            SensorCellsCtrl ctrl = new SensorCellsCtrl() { SizeX = 100, SizeY = 100, Width = 100, Height = 100 };
+            ctrl.SensorCellCoordinates = new ObservableCollection<Point>() { new Point(10, 10) };
+            await WpfApp.Show(ctrl);
+            Assert.Single(AppPageBase.FindVisualChildren<System.Windows.Shapes.Ellipse>(ctrl));
+
+            ObservableCollection<Point> coordinates = new ObservableCollection<Point>() { new Point(20, 20), new Point(30, 30) };
+            ctrl.SensorCellCoordinates = coordinates;
+            Assert.Equal(2, AppPageBase.FindVisualChildren<System.Windows.Shapes.Ellipse>(ctrl).Count());
+
+            coordinates.Add(new Point(40, 40));
+            Assert.Equal(3, AppPageBase.FindVisualChildren<System.Windows.Shapes.Ellipse>(ctrl).Count());
+        });
 
         [Fact]
         public void MakesThePixelsOfOneColourTransparentInA24BitImage()

@@ -25,6 +25,15 @@ namespace Tests
             textBox.AppendText("\ntwo");
             textBox.AppendText("\nthree");
             Assert.Equal("one\ntwo", textBox.Text);
+            textBox.AppendText("\n");
+            Assert.Equal("one\ntwo", textBox.Text);
+
+            // Pasted or bound text keeps its lines up to the limit.
+            textBox.Text = "one";
+            textBox.AppendText("\ntwo\nthree");
+            Assert.Equal("one\ntwo", textBox.Text);
+            textBox.Text = "1\n2\n3";
+            Assert.Equal("1\n2", textBox.Text);
         });
     }
 }

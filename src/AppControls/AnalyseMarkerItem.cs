@@ -48,7 +48,7 @@ namespace Talmevio.AppConstructionKit.AppControls
 		void OnDeserialized(StreamingContext sc)
 		{
 			// if we load an older version, which does not contain this property
-			if ((m_SymbolText == null) || (m_SymbolText == null)) 
+			if ((m_SymbolText == null) || (m_SymbolText == "")) 
 				m_SymbolText = new String('\xE840', 1);
 			
 			// set marker type if not constructed using the predefined constructors

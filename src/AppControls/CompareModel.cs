@@ -63,7 +63,10 @@ namespace Talmevio.AppConstructionKit.AppControls
 			}
 			set
 			{
+				// unlink current item pair, then link the new A to the selected B
+				m_SelectedA?.UnlinkCoMarker(SelectedB);
 				m_SelectedA = value;
+				m_SelectedA?.LinkAsCoMarker(SelectedB);
 				NotifyPropertyChanged("SelectedA");
 				NotifyPropertyChanged("SensorValueA");
 				NotifyPropertyChanged("ColorA");

@@ -23,17 +23,17 @@ namespace Talmevio.AppConstructionKit.AppControls
             DependencyProperty.Register("ShowHeaderWhileEditing", typeof(bool), typeof(ExtTextBox));
 
         public static readonly DependencyProperty HeaderProperty =
-            DependencyProperty.Register("Header", typeof(string), typeof(ExtTextBox));
+            DependencyProperty.Register("Header", typeof(string), typeof(ExtTextBox), new PropertyMetadata(null, OnHeaderPropertyChanged));
 
         public static readonly DependencyProperty TextProperty =
-            DependencyProperty.Register("Text", typeof(string), typeof(ExtTextBox));
+            DependencyProperty.Register("Text", typeof(string), typeof(ExtTextBox), new PropertyMetadata(null, OnTextPropertyChanged));
 
         /// <summary>
-        /// Registered as string, not int, so it can hold any text; the setter parses it before
-        /// passing it to the inner text box.
+        /// Registered as string, not int, so it can hold any text; OnMaxLengthPropertyChanged parses
+        /// it before passing it to the inner text box.
         /// </summary>
         public static readonly DependencyProperty MaxLengthProperty =
-            DependencyProperty.Register("MaxLength", typeof(string), typeof(ExtTextBox));
+            DependencyProperty.Register("MaxLength", typeof(string), typeof(ExtTextBox), new PropertyMetadata(null, OnMaxLengthPropertyChanged));
 
         private static readonly DependencyProperty PlaceholderPaddingProperty =
             DependencyProperty.Register("PlaceholderPadding", typeof(Thickness), typeof(ExtTextBox));
@@ -77,11 +77,16 @@ namespace Talmevio.AppConstructionKit.AppControls
         public string Header
         {
             get { return (string)GetValue(HeaderProperty); }
-            set
-            {
-                SetValue(HeaderProperty, value);
-                BaseHeader.Text = value;
-            }
+            set { SetValue(HeaderProperty, value); }
+        }
+
+        /// <summary>
+        /// Runs on every change, also one from XAML, a binding or a style, which sets the value
+        /// without the setter.
+        /// </summary>
+        private static void OnHeaderPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((ExtTextBox)d).BaseHeader.Text = (string)e.NewValue;
         }
 
         /// <summary>
@@ -103,30 +108,32 @@ namespace Talmevio.AppConstructionKit.AppControls
         public string Text
         {
             get { return (string)GetValue(TextProperty); }
-            set
-            {
-                SetValue(TextProperty, value);
-                // Writing back into BaseTextBox raises its TextChanged event again;
-                // HandleBaseTextBox_TextChanged compares the values to stop that echo.
-                BaseTextBox.Text = value;
-            }
+            set { SetValue(TextProperty, value); }
+        }
+
+        private static void OnTextPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            // Writing back into BaseTextBox raises its TextChanged event again;
+            // HandleBaseTextBox_TextChanged compares the values to stop that echo.
+            ((ExtTextBox)d).BaseTextBox.Text = (string)e.NewValue;
         }
 
         public string MaxLength
         {
             get { return (string)GetValue(MaxLengthProperty); }
-            set
+            set { SetValue(MaxLengthProperty, value); }
+        }
+
+        private static void OnMaxLengthPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            int parsedMaxLength = -1;
+            // Non-numeric, zero or negative values leave the inner limit unchanged. For
+            // example, "abc" or "0" keep the previous MaxLength, while "20" sets it to 20.
+            if (int.TryParse((string)e.NewValue, out parsedMaxLength))
             {
-                SetValue(MaxLengthProperty, value);
-                int parsedMaxLength = -1;
-                // Non-numeric, zero or negative values leave the inner limit unchanged. For
-                // example, "abc" or "0" keep the previous MaxLength, while "20" sets it to 20.
-                if (int.TryParse(value, out parsedMaxLength))
+                if (parsedMaxLength > 0)
                 {
-                    if (parsedMaxLength > 0)
-                    {
-                        BaseTextBox.MaxLength = parsedMaxLength;
-                    }
+                    ((ExtTextBox)d).BaseTextBox.MaxLength = parsedMaxLength;
                 }
             }
         }
@@ -240,9 +247,6 @@ namespace Talmevio.AppConstructionKit.AppControls
         {
             BaseHeader.Text = Header;
             BaseTextBox.Text = Text;
-            // Set in XAML or by a binding, MaxLength went through SetValue alone; the setter hands
-            // it on to the inner box.
-            MaxLength = MaxLength;
             // Bound here rather than assigned once, so later IsReadOnly changes on this control
             // reach the inner box.
             BaseTextBox.SetBinding(
@@ -370,6 +374,10 @@ namespace Talmevio.AppConstructionKit.AppControls
                 }
                 BaseHeader.Visibility = Visibility.Hidden;
                 BasePlaceholderText.Visibility = Visibility.Visible;
+                // Back to one box high with the box at the top, as GotFocus leaves it without
+                // ShowHeaderWhileEditing.
+                Height = BaseTextBox.ActualHeight;
+                BaseTextBox.VerticalAlignment = VerticalAlignment.Top;
                 // Unlike Loaded, the offset here depends only on a non-empty label, so a labelled
                 // but empty field still has its text padding pushed right.
                 if (PlaceholderText != null && PlaceholderText.Length > 0)

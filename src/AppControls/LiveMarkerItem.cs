@@ -249,7 +249,7 @@ namespace Talmevio.AppConstructionKit.AppControls
         [OnDeserialized]
         private void OnDeserialized(StreamingContext sc)
         {
-            if (m_SymbolText == null || m_SymbolText == null)
+            if (m_SymbolText == null || m_SymbolText == "")
                 m_SymbolText = "\uE840";
 
             if (m_MarkerType == MarkerType.NoItem)

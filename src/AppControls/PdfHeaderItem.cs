@@ -49,7 +49,8 @@ namespace Talmevio.AppConstructionKit.AppControls
 
         /// <summary>
         /// Object initializer order matters: StorageFolder must come before Image and SignatureText
-        /// so their setters write into that folder.
+        /// so their setters write into that folder. Throws an IOException when their files were not
+        /// written, for example into a folder that does not exist.
         /// </summary>
         public static Guid CreateInFolder(string elementStorageFolder, BitmapImage signatureImage, string signatureText)
         {
@@ -59,6 +60,10 @@ namespace Talmevio.AppConstructionKit.AppControls
                 Image = signatureImage,
                 SignatureText = signatureText
             };
+            if (!File.Exists(newPdfHeader.SignatureFilename) || (signatureImage != null && !File.Exists(newPdfHeader.ImageFilename)))
+            {
+                throw new IOException("Could not store the pdf header item in " + elementStorageFolder);
+            }
 
             return newPdfHeader.ItemId;
         }
@@ -76,6 +81,10 @@ namespace Talmevio.AppConstructionKit.AppControls
                 Image = signatureImage,
                 SignatureText = signatureText
             };
+            if (!File.Exists(newPdfHeader.SignatureFilename) || (signatureImage != null && !File.Exists(newPdfHeader.ImageFilename)))
+            {
+                throw new IOException("Could not store the pdf header item in " + elementStorageFolder);
+            }
 
             return newPdfHeader.ItemId;
         }

@@ -89,6 +89,11 @@ namespace Talmevio.AppConstructionKit.AppControls
         /// </summary>
         public void SetPdfHeaderFlipView(FlipView displayControl)
         {
+            // A flip view set before is no longer followed.
+            if (DisplayControl != null)
+            {
+                DisplayControl.SelectionChanged -= DisplayControl_SelectionChanged;
+            }
             DisplayControl = displayControl;
 
             // Unsubscribing first keeps the handler attached once when the same flip view is set
@@ -562,8 +567,8 @@ namespace Talmevio.AppConstructionKit.AppControls
         }
 
         /// <summary>
-        /// Returns true after the lookup succeeds, even when loading the image from
-        /// srcImageFilepath fails and is only logged.
+        /// Returns false for an empty or unknown id, and when the image cannot be loaded from
+        /// srcImageFilepath; that failure is logged.
         /// </summary>
         public bool ChangeItemImage(Guid itemId, string srcImageFilepath)
         {
@@ -590,6 +595,7 @@ namespace Talmevio.AppConstructionKit.AppControls
             catch (Exception ex)
             {
                 VisuPress.Logging.Logger.LogException("ResetCurrentItemImage() failed!", ex);
+                return false;
             }
 
             return true;

@@ -410,7 +410,7 @@ namespace Talmevio.AppConstructionKit.AppControls
         [OnDeserialized]
         private void OnDeserialized(StreamingContext sc)
         {
-            if (m_SymbolText == null || m_SymbolText == null)
+            if (m_SymbolText == null || m_SymbolText == "")
             {
                 m_SymbolText = "\uE840";
             }

@@ -96,9 +96,8 @@ namespace Talmevio.AppConstructionKit.AppControls
 			{
 				if (SensorCellCoordinates != null)
 				{
-					// Removing before adding keeps the handler from being attached twice if
-					// initialisation runs again. It covers only the collection present now; one
-					// assigned later is not subscribed here.
+					// Removing before adding keeps the handler from being attached twice, as
+					// OnVisualStateChanged has already attached it to the collection present now.
 					SensorCellCoordinates.CollectionChanged -= SensorCellCoordinates_CollectionChanged;
 					SensorCellCoordinates.CollectionChanged += SensorCellCoordinates_CollectionChanged;
 				}
@@ -137,6 +136,20 @@ namespace Talmevio.AppConstructionKit.AppControls
 		private static void OnVisualStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var ctrl = d as SensorCellsCtrl;
+			if (e.Property == SensorCellCoordinatesProperty)
+			{
+				// Edits of a collection assigned later are followed too, and those of the one it
+				// replaces no longer; the new coordinates are mirrored afresh.
+				if (e.OldValue != null)
+				{
+					((ObservableCollection<Point>)e.OldValue).CollectionChanged -= ctrl.SensorCellCoordinates_CollectionChanged;
+				}
+				if (e.NewValue != null)
+				{
+					((ObservableCollection<Point>)e.NewValue).CollectionChanged += ctrl.SensorCellCoordinates_CollectionChanged;
+				}
+				ctrl.MirroredSensorCellCoordinates.Clear();
+			}
 			if (e.NewValue != e.OldValue)
 			{
 				ctrl.IsDirty = true;
@@ -508,6 +521,9 @@ namespace Talmevio.AppConstructionKit.AppControls
 
 		private void SensorCellCoordinates_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
+			// An empty mirrored list makes the update mirror the changed coordinates and rebuild
+			// the cells.
+			MirroredSensorCellCoordinates.Clear();
 			IsDirty = true;
 		}
 

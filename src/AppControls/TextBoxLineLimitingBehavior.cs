@@ -67,13 +67,25 @@ namespace Talmevio.AppConstructionKit.AppControls
                 // line index 3.
                 int nCharactersToRemove = tb.GetCharacterIndexFromLineIndex(TextBoxMaxAllowedLines);
                 int nNewCharsLen = 1;
-                // Normally the last change is undone instead, by removing exactly the characters
-                // it added at its offset.
                 var changeObj = e.Changes.LastOrDefault();
                 if (changeObj != null)
                 {
-                    nCharactersToRemove = changeObj.Offset;        // Cut the changes off.
-                    nNewCharsLen = changeObj.AddedLength;
+                    // A change that ends the text and starts before the first line past the limit,
+                    // such as pasted, loaded or bound text, loses only its lines past the limit:
+                    // the cut goes before the line break that ends the last line kept.
+                    int nChangeEnd = changeObj.Offset + changeObj.AddedLength;
+                    if (nChangeEnd == tb.Text.Length && changeObj.Offset < nCharactersToRemove)
+                    {
+                        nCharactersToRemove = changeObj.Offset + tb.Text.Substring(changeObj.Offset, nCharactersToRemove - changeObj.Offset).TrimEnd().Length;
+                        nNewCharsLen = nChangeEnd - nCharactersToRemove;
+                    }
+                    else
+                    {
+                        // Any other change is undone, by removing exactly the characters it added
+                        // at its offset.
+                        nCharactersToRemove = changeObj.Offset;        // Cut the changes off.
+                        nNewCharsLen = changeObj.AddedLength;
+                    }
                 }
                 // Guards Remove against an offset at or past the end. The result is trimmed and
                 // the caret placed at the end, so the trim may also drop leading or trailing
