@@ -65,7 +65,7 @@ namespace Tests
         });
 
         [Fact]
-        public Task LoadingAnswersWhatTheAsyncHandlerAnswers() => WpfApp.Run(async () =>
+        public Task LoadingAndUnloadingAnswerWhatTheAsyncHandlersAnswer() => WpfApp.Run(async () =>
         {
             TestPage page = new TestPage();
             page.Loading += async (sender, strNewPageName) =>
@@ -73,8 +73,14 @@ namespace Tests
                 await Task.Delay(50);
                 return false;
             };
+            page.Unloading += async (sender, strNewPageName) =>
+            {
+                await Task.Delay(50);
+                return false;
+            };
 
             Assert.False(await page.NotifyForLoading("Test"));
+            Assert.False(await page.NotifyForUnloading("Other"));
         });
     }
 }

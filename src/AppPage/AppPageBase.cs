@@ -1113,6 +1113,8 @@ namespace Talmevio.AppConstructionKit.AppPage
                     HwndSource src = HwndSource.FromHwnd(interopHelper.Handle);
                     if (src != null)
                     {
+                        // Removed before it is added, so a popup loaded again hooks the window once.
+                        src.RemoveHook(HwndMessageHook);
                         src.AddHook(HwndMessageHook);
                     }
                 }
