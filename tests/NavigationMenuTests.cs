@@ -29,6 +29,7 @@ namespace Tests
             Assert.Null(menu.MainMenu.GetMenuItem("Home"));
 
             Assert.False(menu.SubMenu.Activate(details));
+            Assert.True(menu.SubMenu.DeactivateAll());
         }
 
         [Fact]

@@ -263,8 +263,9 @@ namespace Talmevio.AppConstructionKit.Navigation
 
 			public bool DeactivateAll()
 			{
-				// This needs a bound list box; a handler built with null throws here.
-				m_BoundListBoxInGui.SelectedIndex = -1;
+				// A handler built without a list box has nothing selected to clear.
+				if (m_BoundListBoxInGui != null)
+					m_BoundListBoxInGui.SelectedIndex = -1;
 
 				NotifyPropertyChanged("MenuItemsSource");
 
