@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using System.Windows.Media;
 using MahApps.Metro.Controls;
 using Talmevio.AppConstructionKit.AppControls;
 using Talmevio.AppConstructionKit.Properties;
@@ -63,16 +64,19 @@ namespace Tests
         }
 
         [Fact]
-        public Task FollowsOnlyTheFlipViewSetLast() => WpfApp.Run(() =>
+        public Task FollowsOnlyTheDisplaySetLast() => WpfApp.Run(() =>
         {
             PdfHeaderItemHandler handler = new PdfHeaderItemHandler("test", m_strFolder);
             FlipView first = new FlipView() { ItemsSource = new[] { "a", "b" } };
+            FlipView second = new FlipView() { ItemsSource = new[] { "a", "b" } };
             handler.SetPdfHeaderFlipView(first);
-            handler.SetPdfHeaderFlipView(new FlipView());
+            handler.SetPdfHeaderFlipView(second);
+            handler.SetPdfHeaderImageBrush(new ImageBrush());
             int nSelectionChanges = 0;
             handler.SelectionChanged += (sender, nIndex) => nSelectionChanges++;
 
             first.SelectedIndex = 1;
+            second.SelectedIndex = 1;
             Assert.Equal(0, nSelectionChanges);
             return Task.CompletedTask;
         });

@@ -47,6 +47,8 @@ namespace Tests
 
             coordinates.Add(new Point(40, 40));
             Assert.Equal(3, AppPageBase.FindVisualChildren<System.Windows.Shapes.Ellipse>(ctrl).Count());
+            Assert.True(ctrl.SetSensorCellFillColor(2, Colors.Red));
+            Assert.False(ctrl.SetSensorCellFillColor(3, Colors.Red));
         });
 
         [Fact]
