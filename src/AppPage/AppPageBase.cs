@@ -1122,7 +1122,7 @@ namespace Talmevio.AppConstructionKit.AppPage
             #endregion
 
             #region HwndMessage Hook stuff
-            private nint HwndMessageHook(nint hWnd, int msg, nint wParam, nint lParam, ref bool bHandled)
+            private IntPtr HwndMessageHook(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam, ref bool bHandled)
             {
                 const int WM_MOVING = 0x0216;
                 const int WM_SIZING = 0x0214;
