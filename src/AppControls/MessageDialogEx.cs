@@ -167,7 +167,7 @@ namespace Talmevio.AppConstructionKit.AppControls
                         if (asNonModalMessageBox)
                             msgResult = WpfMessageBox.Show(ref m_MBProps);
                         else
-                            msgResult = WpfMessageBox.Show((Window)windowOwner, ref m_MBProps);
+                            msgResult = WpfMessageBox.Show(windowOwner, ref m_MBProps);
 
                         return msgResult;
                     }, DispatcherPriority.Send);
@@ -200,7 +200,7 @@ namespace Talmevio.AppConstructionKit.AppControls
                     if (asNonModalMessageBox)
                         msgResult = WpfMessageBox.Show(ref m_MBProps);
                     else
-                        msgResult = WpfMessageBox.Show((Window)windowOwner, ref m_MBProps);
+                        msgResult = WpfMessageBox.Show(windowOwner, ref m_MBProps);
 
                     return msgResult;
                 }
