@@ -263,9 +263,9 @@ namespace Talmevio.AppConstructionKit.AppControls
                     string strSigFileName = System.IO.Path.GetFileNameWithoutExtension(strSigFile);
 
                     // already renamed
-                    if (Guid.TryParse(strSigFileName, out Guid dummy))
+                    if (Guid.TryParse(strSigFileName, out Guid itemId))
                     {
-                        itm = PdfHeaderItem.LoadFromFolder(pdfHeaderFolder, dummy);                        
+                        itm = PdfHeaderItem.LoadFromFolder(pdfHeaderFolder, itemId);                        
                     }
                     else
                     {
@@ -347,9 +347,9 @@ namespace Talmevio.AppConstructionKit.AppControls
                     string strFilename = System.IO.Path.GetFileNameWithoutExtension(strImageFile);
 
                     // already renamed
-                    if (Guid.TryParse(strFilename, out Guid dummy))
+                    if (Guid.TryParse(strFilename, out Guid itemId))
                     {
-                        itm = PdfHeaderItem.LoadFromFolder(pdfHeaderFolder, dummy);
+                        itm = PdfHeaderItem.LoadFromFolder(pdfHeaderFolder, itemId);
                     }
                     else
                     {
@@ -406,10 +406,7 @@ namespace Talmevio.AppConstructionKit.AppControls
 
                 if (srcImageFilepath != null && srcImageFilepath != "")
                 {
-                    string strFullImageFilepath = srcImageFilepath;
-                    string fileNameWithotExt = Path.GetFileNameWithoutExtension(strFullImageFilepath);
-
-                    img = (System.Windows.Media.Imaging.BitmapImage)ImageUtil.GetImageSourceFromLocalFile(strFullImageFilepath);
+                    img = (System.Windows.Media.Imaging.BitmapImage)ImageUtil.GetImageSourceFromLocalFile(srcImageFilepath);
                 }
 
 
