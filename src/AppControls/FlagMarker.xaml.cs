@@ -14,7 +14,7 @@ namespace Talmevio.AppConstructionKit.AppControls
 {
     public partial class FlagMarker : UserControl
     {
-        public delegate void ClickFlagmarker(object sender, RoutedEventArgs ZoomFinishedEventArgs);
+        public delegate void ClickFlagmarker(object sender, RoutedEventArgs e);
         /// <summary>
         /// Raised when the left mouse button is pressed on the pin point;
         /// PreviewMouseLeftButtonDown fires before child or bubbling handlers.
@@ -405,7 +405,7 @@ namespace Talmevio.AppConstructionKit.AppControls
                 string assebmlyName = typeof(FlagMarker).Assembly.GetName().Name;
                 // A new Cursor is built on every read, and GetResourceStream fails if
                 // Resources/delete_cursor.cur is not embedded in this assembly.
-                return new Cursor(Application.GetResourceStream(new System.Uri($"pack://application:,,,/{assebmlyName};component/Resources/{"delete_cursor.cur"}")).Stream);
+                return new Cursor(Application.GetResourceStream(new System.Uri($"pack://application:,,,/{assebmlyName};component/Resources/delete_cursor.cur")).Stream);
             }
         }
 
