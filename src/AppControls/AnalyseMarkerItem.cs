@@ -49,7 +49,7 @@ namespace Talmevio.AppConstructionKit.AppControls
 		{
 			// if we load an older version, which does not contain this property
 			if ((m_SymbolText == null) || (m_SymbolText == "")) 
-				m_SymbolText = new String('\xE840', 1);
+				m_SymbolText = "\uE840";
 			
 			// set marker type if not constructed using the predefined constructors
 			if (m_MarkerType == VisuPress.CoreTypes.MarkerType.Undefined)
