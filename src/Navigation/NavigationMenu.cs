@@ -441,16 +441,16 @@ namespace Talmevio.AppConstructionKit.Navigation
 				return RemoveMenuItem(item);
 			}
 
-			public bool RemoveMenuItem(NavigationMenuItem newMenuItem)
+			public bool RemoveMenuItem(NavigationMenuItem menuItem)
 			{
-				if (newMenuItem == null)
+				if (menuItem == null)
 					return false;
 
 				try
 				{
 					// The result is false when the name is absent, but the notification is raised
 					// anyway.
-					var result = m_dictMenuItems.Remove(newMenuItem.Name);
+					var result = m_dictMenuItems.Remove(menuItem.Name);
 					NotifyPropertyChanged("MenuItemsSource");
 					return result;
 				}
