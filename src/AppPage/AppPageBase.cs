@@ -745,7 +745,6 @@ namespace Talmevio.AppConstructionKit.AppPage
         public virtual Dictionary<String, String> GetPageStringStringDictResource(string resId)
         {
             Dictionary<String, String> dictRes = new Dictionary<String, String>();
-            List<String> lstRes = new List<string>();
 
             String pageTranslation = GetPageStringResource(resId);
             if (pageTranslation.Length == 0)
@@ -757,8 +756,7 @@ namespace Talmevio.AppConstructionKit.AppPage
             List<String> lstColonSeparatedStrings = pageTranslation.Split(',').ToList<string>();
             foreach(var colonSeparatedString in lstColonSeparatedStrings)
             {
-                List<String> keyValueStr = new List<string>();
-                keyValueStr = colonSeparatedString.Split(':').ToList<string>();
+                List<String> keyValueStr = colonSeparatedString.Split(':').ToList<string>();
                 // Parts without exactly one colon are skipped. A repeated key makes Add throw out
                 // of this method.
                 if (keyValueStr.Count == 2)
@@ -780,7 +778,6 @@ namespace Talmevio.AppConstructionKit.AppPage
         public virtual Dictionary<String, int> GetPageStringIntDictResource(string resId)
         {
             Dictionary<String, int> dictRes = new Dictionary<String, int>();
-            List<String> lstRes = new List<string>();
 
             String pageTranslation = GetPageStringResource(resId);
             if (pageTranslation.Length == 0)
@@ -792,8 +789,7 @@ namespace Talmevio.AppConstructionKit.AppPage
             List<String> lstColonSeparatedStrings = pageTranslation.Split(',').ToList<string>();
             foreach (var colonSeparatedString in lstColonSeparatedStrings)
             {
-                List<String> keyValueStr = new List<string>();
-                keyValueStr = colonSeparatedString.Split(':').ToList<string>();
+                List<String> keyValueStr = colonSeparatedString.Split(':').ToList<string>();
                 if (keyValueStr.Count == 2)
                 {
                     // A value that is not an integer makes Convert.ToInt32 throw, and so does a
