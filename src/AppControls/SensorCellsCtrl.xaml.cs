@@ -274,7 +274,7 @@ namespace Talmevio.AppConstructionKit.AppControls
 							Fill = CellFill,
 							Stroke = CellStroke,
 							StrokeThickness = CellStrokeThickness,
-							ToolTip = $"Sensorzelle {(nSensorCellIndex).ToString()}"
+							ToolTip = $"Sensorzelle {nSensorCellIndex}"
 						};
 						currentVisualCell.PreviewMouseLeftButtonDown += OnClickVisualCellPreviewMouseLeftButtonDown;
 						currentVisualCell.Cursor = Cursors.Hand;
